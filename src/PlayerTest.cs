@@ -276,7 +276,6 @@ public class PlayerTest : MonoBehaviour
     /// </summary>
     public void Insert()
     {
-        Miss = true;
         CanUp = false;
         Debug.Log("PlayerInsert:");
         playerAni.SetTrigger("EndJump");
