@@ -20,12 +20,14 @@ namespace UnityEngine
             velocity += force / mass * dt + (useGravity ? new Vector3(0, -9.81f, 0) * dt : Vector3.zero);
             force = Vector3.zero;
             Vector3 next = transform.position + velocity * dt;
-            foreach (Collider c in FindObjectsOfType<Collider>())
-                if (velocity.y < 0 && !Own(c.transform) && c.Distance(next) < 0 && c.Distance(transform.position) >= 0)
-                {
-                    next.y = transform.position.y;
-                    velocity.y = 0;
-                }
+            if (velocity.y < 0)
+                foreach (Collider c in FindObjectsOfType<Collider>())
+                    if (!Own(c.transform) && c.Distance(next) < 0 && c.Distance(transform.position) >= 0)
+                    {
+                        next.y = transform.position.y;
+                        velocity.y = 0;
+                        break;
+                    }
             transform.position = next;
         }
 
@@ -82,7 +84,11 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
         public Vector3 center;
-        internal override float Distance(Vector3 p) => (p - WorldCenter(center)).magnitude - radius * Mathf.Max(Scale.x, Scale.y, Scale.z);
+        internal override float Distance(Vector3 p)
+        {
+            Vector3 s = Scale;
+            return (p - WorldCenter(center)).magnitude - radius * Mathf.Max(s.x, s.y, s.z);
+        }
     }
 
     public class CapsuleCollider : Collider
