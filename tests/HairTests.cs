@@ -61,6 +61,13 @@ public class HairTests
         hair.stiffness = 2000;
         Frames(30);
         Assert.True(Tips()[3].y > 1.5f);
+
+        // With the high stiffness fix the first tween starts where the bones are, not offset by their place in the world.
+        Start();
+        hair.highStiffnessTweenFix = true;
+        Vector3[] start = Tips();
+        Frames(1);
+        Assert.True(Tips().Zip(start, (a, b) => (a - b).magnitude).Max() < 0.1f);
     }
 
     [Fact]

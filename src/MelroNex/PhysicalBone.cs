@@ -150,6 +150,7 @@ namespace MelroNex{
 			// Bones are stored depth-first, parent before children. Index 0 is therefore the root,
 			// which DoUpdate reads as the chain's anchor position.
 			this.boneTransform[this.boneCount] = tf;
+			this.prevBonePos[this.boneCount] = tf.position;
 			if(this.boneAttribute[this.boneCount] == null){
 				this.boneAttribute[this.boneCount] = new BoneAttribute();
 			}

@@ -84,7 +84,7 @@ namespace MelroNex
             // frequency the bound is infinite and rand2 is never renewed.
             if (forceTimer2 < (forceTime2/ windPulseFrequency))
             {
-                wind2 = Mathf.Lerp(prevRand2, rand2, forceTimer2 / forceTime2);
+                wind2 = Mathf.Lerp(prevRand2, rand2, forceTimer2 / (forceTime2 / windPulseFrequency));
             }
             else
             {
