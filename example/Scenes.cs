@@ -147,7 +147,7 @@ public static class Scenes
         Collider plane = Ground();
         var terrain = Obj("Terrain", new Vector3(-50, -1, -50)).AddComponent<TerrainCollider>();
         var bear = Obj("Bear", Vector3.zero);
-        // No contacts in the stand-in: kinematic, so gravity does not take the bear through the plane.
+        // Kinematic: only BearControl moves the bear, by its drag and then its last drag step.
         bear.AddComponent<Rigidbody>().isKinematic = true;
         var bc = bear.AddComponent<BearControl>();
         bc.bearCollider = bear.AddComponent<CapsuleCollider>();

@@ -195,7 +195,7 @@ namespace UnityEngine
         public static void Reset()
         {
             DestroyAll();
-            invokes.Clear(); toDestroy.Clear();
+            toDestroy.Clear();
             DG.Tweening.DOTween.tweens.Clear();
             Time.time = fixedTime = 0;
             Application.targetFrameRate = -1;
@@ -227,7 +227,7 @@ namespace UnityEngine
             Run("LateUpdate");
             foreach (Object o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
-            if (SceneManagement.SceneManager.pending != null) { DestroyAll(); invokes.Clear(); SceneManagement.SceneManager.BuildPending(); }
+            if (SceneManagement.SceneManager.pending != null) { DestroyAll(); SceneManagement.SceneManager.BuildPending(); }
             Input.EndFrame();
         }
 
@@ -273,8 +273,10 @@ namespace UnityEngine
             o.destroyed = true;
         }
 
+        // Every object, with the invokes that would call them.
         static void DestroyAll()
         {
+            invokes.Clear();
             foreach (GameObject go in objects.ToList()) { foreach (Component c in go.components) c.destroyed = true; go.destroyed = true; }
             objects.Clear();
         }

@@ -18,7 +18,7 @@ public class GameTests
         topPoint = Find("TopPoint").GetComponent<Collider>();
     }
 
-    // Holds the button for the given frames, then releases it.
+    // Holds the button for the given frames, then releases it; Jump(1) is a click.
     void Jump(int held)
     {
         Input.SetMouseButton(true);
@@ -186,11 +186,11 @@ public class GameTests
         Assert.Equal(player.strs[0], dialogue.dialogueText.text);
         Assert.Equal("talk1", talk.clip.name);
 
-        Click();
+        Jump(1);
         Assert.False(player.slider.gameObject.activeSelf);
         Assert.Equal(player.strs[1], dialogue.dialogueText.text);
         Assert.Equal("talk2", talk.clip.name);
-        Click();
+        Jump(1);
         Assert.Null(Find("DialoguePanel"));
         Assert.Null(Find("Slider"));
 

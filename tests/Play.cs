@@ -3,7 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Plays a loaded scene as a player would: input, frames, messages.
+// Plays a loaded scene: frames, objects, positions.
 static class Play
 {
     public static void Frames(int n)
@@ -16,12 +16,4 @@ static class Play
 
     public static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f) =>
         Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
-
-    public static void Click()
-    {
-        Input.SetMouseButton(true);
-        Frames(1);
-        Input.SetMouseButton(false);
-        Frames(1);
-    }
 }
