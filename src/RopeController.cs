@@ -36,7 +36,7 @@ public class RopeController : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             cached = false;
-            // Clearing both makes melronex drag start with no stale delta.
+            // Clearing both makes the next drag start with no stale delta.
             prevPos = Vector3.zero;
             pos = Vector3.zero;
         }

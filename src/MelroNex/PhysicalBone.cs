@@ -90,7 +90,7 @@ namespace MelroNex{
 		/// Initialize physical bone (only execute once). 
 		/// </summary>
 		public void Initialize(){
-			// A root with no children leaves maxDeep at 0, so setup runs again on melronex call.
+			// A root with no children leaves maxDeep at 0, so setup runs again on the next call.
 			// boneCount is reset first so indices restart at 0.
 			if(this.maxDeep == 0){
 				this.boneCount = 0;
@@ -314,7 +314,7 @@ namespace MelroNex{
 					}
 				}
 				
-				// The positions are stored after the tween, so melronex frame's delta measures a
+				// The positions are stored after the tween, so the next frame's delta measures a
 				// whole frame of movement. This loop also covers frozen bones.
 				if(highStiffnessTweenFix){
 					for(int i = 0;i < this.boneCount; i++){

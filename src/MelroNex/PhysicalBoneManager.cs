@@ -50,7 +50,7 @@ namespace MelroNex
 
             time += Time.deltaTime;
             int step = 0;
-            // Leftover time carries to melronex frame. For example, with deltaTime 0.04 and dt
+            // Leftover time carries to the next frame. For example, with deltaTime 0.04 and dt
             // 1/60 this gives 2 steps and about 0.0067 s left over.
             while (time >= dt)
             {

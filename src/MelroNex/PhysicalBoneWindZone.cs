@@ -65,7 +65,7 @@ namespace MelroNex
 
             if (forceTimer1 < forceTime1)
             {
-                // Eases over one second from the previous random value to melronex. The +0.2 keeps
+                // Eases over one second from the previous random value to the next. The +0.2 keeps
                 // wind1 within 0.2..1.0.
                 wind1 = Mathf.Lerp(prevRand1, rand1, forceTimer1 / forceTime1) + 0.2f;
             }
