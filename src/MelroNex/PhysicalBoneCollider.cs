@@ -175,7 +175,7 @@ namespace MelroNex
 
                     // The largest axis scale is used. For example, radius 0.5 with scale (1,2,1)
                     // gives 1.
-                    radius = sphCollider.radius * Mathf.Max(new float[] { scale.x, scale.y, scale.z }); ;
+                    radius = sphCollider.radius * Mathf.Max(scale.x, scale.y, scale.z);
 
                     prevPosition = position;
                     position = collider.transform.position + collider.transform.TransformDirection(Offset);

@@ -42,7 +42,7 @@ namespace MelroNex
             {
                 PhysicalBoneCollider col = globalColliders[i];
                 // The bool conversion also rejects colliders that have been destroyed.
-                if (((bool)(col)) && (col.isActiveAndEnabled))
+                if (col && col.isActiveAndEnabled)
                 {
                     col.DoUpdate();
                 }
@@ -72,7 +72,7 @@ namespace MelroNex
                 for (int i = 0; i < boneRoots.Count; ++i)
                 {
                     PhysicalBone root = boneRoots[i];
-                    if ((UnityEngine.Object)root != (UnityEngine.Object)null && root.isActiveAndEnabled)
+                    if (root != null && root.isActiveAndEnabled)
                     {
                         root.DoUpdate(fsum, globalColliders, step, transform.position, dt);
                     }
@@ -84,7 +84,7 @@ namespace MelroNex
                 for (int i = 0; i < boneRoots.Count; ++i)
                 {
                     PhysicalBone root = boneRoots[i];
-                    if ((UnityEngine.Object)root != (UnityEngine.Object)null && root.isActiveAndEnabled)
+                    if (root != null && root.isActiveAndEnabled)
                     {
                         // Frames too short for a full step only blend, using the fraction time /
                         // dt, which lies in [0,1).
