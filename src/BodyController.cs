@@ -69,13 +69,11 @@ public class BodyController : MonoBehaviour
             // Atan gives -90 to 90 degrees; subtracting 180 for backward input covers the rear
             // half. E.g. (0,-1) gives -180. mY = 0 divides to infinity, so Atan gives ±90.
             float tangle = Mathf.Atan(mX / mY);
-            tangle *= 57.29578f;
+            tangle *= Mathf.Rad2Deg;
             if (mY < 0)
             {
                 tangle -= 180;
             }
-            Vector3 LookTar = Vector3.zero;
-            CharacterController characterCon = GetComponent<CharacterController>();
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(new Vector3(0, tangle, 0)), Time.deltaTime * 10);
             velocity = transform.TransformDirection(velocity);
             velocity *= MoveSpeed * Time.deltaTime;

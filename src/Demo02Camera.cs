@@ -35,10 +35,9 @@ public class Demo02Camera : MonoBehaviour {
     {
 
         followPosition.y = followHeight;
-        var distance = distanceAway;
         // forward is fixed to world forward, so the camera stays behind (or in front, if Inverse)
         // along world z, not the target's facing.
-        targetPosition = follow.position + Vector3.up * distanceUp + (Inverse?1:-1) * forward * distance;
+        targetPosition = follow.position + Vector3.up * distanceUp + (Inverse?1:-1) * forward * distanceAway;
         transform.position = Vector3.Lerp(transform.position, targetPosition, Time.deltaTime * smooth);
         // Aims at a point followHeight above the target.
         transform.LookAt(follow.position + followPosition);

@@ -67,8 +67,6 @@ namespace UnityEngine
         public void SetState(string name, string tag) => state = new AnimatorStateInfo { name = name, tag = tag };
     }
 
-    public class Animation : Behaviour { }
-
     public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
