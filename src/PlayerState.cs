@@ -1,0 +1,5 @@
+internal enum PlayerState
+{
+    idle,
+    jump,
+}
